@@ -53,7 +53,7 @@ namespace Obtedex.EncoreBasic.PatientPresenter.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Clinician ID.
+        ///   Looks up a localized string similar to 6f1c2a9e-3b7d-4e58-9a0c-2d4b8e7f1a35.
         /// </summary>
         internal static string Clinician_GUID {
             get {
@@ -225,7 +225,7 @@ namespace Obtedex.EncoreBasic.PatientPresenter.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The prescription that is currently open.
+        ///   Looks up a localized string similar to {0}: {1}.
         /// </summary>
         internal static string InteractionTypeDescription {
             get {
@@ -504,7 +504,7 @@ namespace Obtedex.EncoreBasic.PatientPresenter.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to There is no new therapy data.
+        ///   Looks up a localized string similar to Therapy data from {0} to {1}.
         /// </summary>
         internal static string TherapyDownloadDescriptionWithoutSuspect {
             get {

@@ -1,0 +1,11 @@
+namespace Obtedex.EncoreBasic.InfrastructureViewInterface
+{
+    /// <summary>
+    /// What became of a print.
+    /// </summary>
+    public enum PrintAction
+    {
+        print,
+        cancel
+    }
+}
