@@ -33,7 +33,8 @@ namespace Obtedex.EncoreBasic.PatientPresenter
         private PatientDemographics _demographics;
 
         /// <summary>
-        /// Set From patientNavigationPresenter, to determine reload or not reload section info
+        /// Set through PatientDataChanged by the view's listener of the PatientDataChanged event,
+        /// to determine reload or not reload section info
         /// </summary>
         private bool _patientDataChanged;
         /// <summary>
@@ -45,6 +46,11 @@ namespace Obtedex.EncoreBasic.PatientPresenter
         /// Demographics
         /// </summary>
         public PatientDemographics Demographics { get => _demographics; set => _demographics = value; }
+
+        /// <summary>
+        /// Whether the shown patient's data changed, so that sections reload
+        /// </summary>
+        public bool PatientDataChanged { get => _patientDataChanged; set => _patientDataChanged = value; }
 
         #endregion
         #endregion
@@ -615,7 +621,7 @@ namespace Obtedex.EncoreBasic.PatientPresenter
             catch (Exception ex)
             {
                 Log.LogError(Properties.Resources.DeleteErrorDownload_Unknown + ": " + ex.Message, System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
-                _iview.InfoText = Properties.Resources.DeleteErrorPatient_Unknown;
+                _iview.InfoText = Properties.Resources.DeleteErrorDownload_Unknown;
                 _iview.InfoForeColor = EncoreBasicColor.ErrorForeColor;
                 _iview.InfoBackColor = EncoreBasicColor.ErrorBackColor;
             }
@@ -657,7 +663,7 @@ namespace Obtedex.EncoreBasic.PatientPresenter
             }
             catch (Exception ex)
             {
-                Log.LogError(ex.Message, MethodBase.GetCurrentMethod().GetType());
+                Log.LogError(ex.Message, MethodBase.GetCurrentMethod().DeclaringType);
                 _iview.InfoText = Obtedex.EncoreBasic.PatientPresenter.Properties.Resources.Error_FailedComplianceReport;
                 errorOccurred = true;
             }
@@ -736,7 +742,7 @@ namespace Obtedex.EncoreBasic.PatientPresenter
             }
             catch (Exception ex)
             {
-                Log.LogError(ex.Message, MethodBase.GetCurrentMethod().GetType());
+                Log.LogError(ex.Message, MethodBase.GetCurrentMethod().DeclaringType);
                 _iview.InfoText = Obtedex.EncoreBasic.PatientPresenter.Properties.Resources.Error_FailedComplianceReport;
                 errorOccurred = true;
             }
@@ -841,7 +847,7 @@ namespace Obtedex.EncoreBasic.PatientPresenter
             }
             catch (Exception ex)
             {
-                Log.LogError(ex.Message, System.Reflection.MethodBase.GetCurrentMethod().GetType());
+                Log.LogError(ex.Message, System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
                 _iview.InfoText = Properties.Resources.Error_ShowReport;
                 errorOccurred = true;
             }
