@@ -41,6 +41,8 @@ namespace EncoreLite.DAL
 
         public IEnumerable<PatientData> Patients => _file.Patients;
 
+        internal IDictionary<Guid, PhysicianData> Physicians => _file.Physicians;
+
         /// <summary>
         /// Makes the patient current; an unknown or empty Guid leaves no current patient.
         /// </summary>

@@ -5,29 +5,18 @@ using EncoreLite.DataContainers;
 namespace EncoreLite.DAL
 {
     /// <summary>
-    /// The physicians of the data file that the settings name.
+    /// The physicians of the data file that the settings name, as the shared PatientList loaded it.
     /// </summary>
     public class PhysicianList
     {
-        private static PhysicianList _shared;
-
-        private readonly string _path;
-
-        private PhysicianList(string path)
+        private PhysicianList(IDictionary<Guid, PhysicianData> physicians)
         {
-            _path = path;
-            Physicians = DataFile.Load(path).Physicians;
+            Physicians = physicians;
         }
 
         public static PhysicianList Factory()
         {
-            string path = Settings.Factory().Data.DataFilePath;
-            if (_shared == null || _shared._path != path)
-            {
-                _shared = new PhysicianList(path);
-            }
-
-            return _shared;
+            return new PhysicianList(PatientList.Factory().Physicians);
         }
 
         public IDictionary<Guid, PhysicianData> Physicians { get; }
