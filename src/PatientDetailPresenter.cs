@@ -106,17 +106,16 @@ namespace Obtedex.EncoreBasic.PatientPresenter
             // The type tests run in order and the first match wins. A type that matches none of
             // them returns an item with default values. Only downloads get trend and detail
             // reports and delete text; every other branch sets them empty.
-            if (interaction is DeviceDownloadSummary)
+            if (interaction is DeviceDownloadSummary download)
             {
-                DeviceDownloadSummary download = interaction as DeviceDownloadSummary;
                 // Both therapy dates come from raw device values. They are shown as short dates in
                 // the description and also kept as DateTime values on the item.
-                DateTime rawStartTherapyDate = EncoreLite.Infrastructure.Utilities.ToTherapyDate(download.RawTherapyStartDate);
-                DateTime rawEndTherapyDate = EncoreLite.Infrastructure.Utilities.ToTherapyDate(download.RawTherapyEndDate);
+                DateTime therapyStartDate = EncoreLite.Infrastructure.Utilities.ToTherapyDate(download.RawTherapyStartDate);
+                DateTime therapyEndDate = EncoreLite.Infrastructure.Utilities.ToTherapyDate(download.RawTherapyEndDate);
 
                 item.DownloadDate = Encore.Utilities.Utility.ToLocalTime(download.InteractionDate, EncoreLite.Infrastructure.Utilities.TimeZoneOffset);
                 item.InteractionType = download.InteractionType;
-                item.Description = string.Format(Properties.Resources.TherapyDownloadDescriptionWithoutSuspect, rawStartTherapyDate.ToShortDateString(), rawEndTherapyDate.ToShortDateString());
+                item.Description = string.Format(Properties.Resources.TherapyDownloadDescriptionWithoutSuspect, therapyStartDate.ToShortDateString(), therapyEndDate.ToShortDateString());
                 item.TypeDescription = string.Format(Properties.Resources.InteractionTypeDescription, Properties.Resources.InteractionTypeComplianceDownload, item.Description);
                 item.SummaryReport = Properties.Resources.ReportTextComplianceSummary;
                 item.TrendReport = Properties.Resources.ReportTextComplianceTrend;
@@ -124,13 +123,12 @@ namespace Obtedex.EncoreBasic.PatientPresenter
                 item.InteractionGUID = download.InteractionGuid;
                 item.HasWaveFormData = download.HasWaveformData;
                 item.HasOximetryData = download.HasOximetryData;
-                item.TherapyStartDate = rawStartTherapyDate;
-                item.TherapyEndDate = rawEndTherapyDate;
+                item.TherapyStartDate = therapyStartDate;
+                item.TherapyEndDate = therapyEndDate;
                 item.Delete = Properties.Resources.DeleteText;
             }
-            else if (interaction is HumidifierRxSummary)
+            else if (interaction is HumidifierRxSummary humRx)
             {
-                HumidifierRxSummary humRx = interaction as HumidifierRxSummary;
                 item.DownloadDate = Encore.Utilities.Utility.ToLocalTime(humRx.DateIssued, EncoreLite.Infrastructure.Utilities.TimeZoneOffset);
                 item.InteractionType = humRx.InteractionType;
                 item.TrendReport = string.Empty;
@@ -140,9 +138,8 @@ namespace Obtedex.EncoreBasic.PatientPresenter
                 item.Delete = string.Empty;
                 item.TypeDescription = Properties.Resources.InteractionTypeHumidifierPrescription;
             }
-            else if (interaction is AccessoryRxSummary)
+            else if (interaction is AccessoryRxSummary otherRx)
             {
-                AccessoryRxSummary otherRx = interaction as AccessoryRxSummary;
                 item.DownloadDate = Encore.Utilities.Utility.ToLocalTime(otherRx.DateIssued, EncoreLite.Infrastructure.Utilities.TimeZoneOffset);
                 item.InteractionType = otherRx.InteractionType;
                 item.TrendReport = string.Empty;
@@ -152,9 +149,8 @@ namespace Obtedex.EncoreBasic.PatientPresenter
                 item.Delete = string.Empty;
                 item.TypeDescription = Properties.Resources.InteractionTypeOtherAccessoryPrescription;
             }
-            else if (interaction is MaskRxSummary)
+            else if (interaction is MaskRxSummary maskRx)
             {
-                MaskRxSummary maskRx = interaction as MaskRxSummary;
                 item.DownloadDate = Encore.Utilities.Utility.ToLocalTime(maskRx.DateIssued, EncoreLite.Infrastructure.Utilities.TimeZoneOffset);
                 item.InteractionType = maskRx.InteractionType;
                 item.TrendReport = string.Empty;
@@ -164,9 +160,8 @@ namespace Obtedex.EncoreBasic.PatientPresenter
                 item.Delete = string.Empty;
                 item.TypeDescription = Properties.Resources.InteractionTypeMaskPrescription;
             }
-            else if (interaction is DeviceRxSummary)
+            else if (interaction is DeviceRxSummary deviceRx)
             {
-                DeviceRxSummary deviceRx = interaction as DeviceRxSummary;
                 item.DownloadDate = Encore.Utilities.Utility.ToLocalTime(deviceRx.DateIssued, EncoreLite.Infrastructure.Utilities.TimeZoneOffset);
                 item.InteractionType = deviceRx.InteractionType;
                 item.TrendReport = string.Empty;
@@ -211,9 +206,8 @@ namespace Obtedex.EncoreBasic.PatientPresenter
                     }
                 }
             }
-            else if (interaction is PerformanceCheckCodeSummary)
+            else if (interaction is PerformanceCheckCodeSummary perfCheckCode)
             {
-                PerformanceCheckCodeSummary perfCheckCode = interaction as PerformanceCheckCodeSummary;
                 item.DownloadDate = Encore.Utilities.Utility.ToLocalTime(perfCheckCode.CreatedTime, EncoreLite.Infrastructure.Utilities.TimeZoneOffset);
                 item.InteractionType = perfCheckCode.InteractionType;
                 item.TrendReport = string.Empty;
@@ -223,9 +217,8 @@ namespace Obtedex.EncoreBasic.PatientPresenter
                 item.Delete = string.Empty;
                 item.TypeDescription = Properties.Resources.PerformanceCodeCheck;
             }
-            else if (interaction is PatientMessageSummary)
+            else if (interaction is PatientMessageSummary patientMessageSummary)
             {
-                PatientMessageSummary patientMessageSummary = interaction as PatientMessageSummary;
                 item.DownloadDate = Encore.Utilities.Utility.ToLocalTime(patientMessageSummary.InteractionDate, EncoreLite.Infrastructure.Utilities.TimeZoneOffset);
                 item.InteractionType = patientMessageSummary.InteractionType;
                 item.TrendReport = string.Empty;
