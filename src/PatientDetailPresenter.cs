@@ -74,8 +74,7 @@ namespace Obtedex.EncoreBasic.PatientPresenter
             // propagates to the caller.
             PatientList list = PatientList.Factory();
             list.SetCurrentPatient(_patientGuid);
-            Patient currentPatient = list.CurrentPatient;
-            currentPatient.DeleteInteraction(interactionGUID);
+            list.CurrentPatient.DeleteInteraction(interactionGUID);
         }
 
         /// <summary>
@@ -507,8 +506,7 @@ namespace Obtedex.EncoreBasic.PatientPresenter
         /// </summary>
         public void PopulateCountryList()
         {
-            IList<GenericListItem> countryNames = ViewUtilities.PopulateListFromEnum(typeof(Country));
-            _iview.CountryList = countryNames;
+            _iview.CountryList = ViewUtilities.PopulateListFromEnum(typeof(Country));
         }
 
         /// <summary>
@@ -519,9 +517,8 @@ namespace Obtedex.EncoreBasic.PatientPresenter
         {
             try
             {
-                PatientList updatePatient = PatientList.Factory();
                 // Success text is set only after UpdatePatient returns without throwing.
-                updatePatient.UpdatePatient(demographics, patientGUID);
+                PatientList.Factory().UpdatePatient(demographics, patientGUID);
                 _iview.InfoText = Properties.Resources.PatientUpdateSuccess;
                 _iview.InfoForeColor = EncoreBasicColor.SuccessForeColor;
                 _iview.InfoBackColor = EncoreBasicColor.SuccessBackColor;
@@ -549,8 +546,7 @@ namespace Obtedex.EncoreBasic.PatientPresenter
             try
             {
 
-                PatientList createPatient = PatientList.Factory();
-                createPatient.AddPatient(demographics, patientGUID);
+                PatientList.Factory().AddPatient(demographics, patientGUID);
                 _iview.InfoText = Properties.Resources.PatientSaveSuccess;
                 _iview.InfoForeColor = EncoreBasicColor.SuccessForeColor;
                 _iview.InfoBackColor = EncoreBasicColor.SuccessBackColor;
@@ -574,8 +570,7 @@ namespace Obtedex.EncoreBasic.PatientPresenter
         {
             try
             {
-                PatientList DeletePatient = PatientList.Factory();
-                DeletePatient.DeletePatient(patientGUID);
+                PatientList.Factory().DeletePatient(patientGUID);
                 _iview.InfoText = Properties.Resources.PatientDeleteSuccess;
                 _iview.InfoForeColor = EncoreBasicColor.SuccessForeColor;
                 _iview.InfoBackColor = EncoreBasicColor.SuccessBackColor;
@@ -1001,9 +996,7 @@ namespace Obtedex.EncoreBasic.PatientPresenter
         {
             // This returns the shared settings data object from the factory rather than building a
             // new one here.
-            SettingsData settings = Settings.Factory().Data;
-
-            return settings;
+            return Settings.Factory().Data;
         }
     }
 }
